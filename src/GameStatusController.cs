@@ -10,10 +10,10 @@ public class GameStatusController : MonoBehaviour
 	/// every lookup too.
 	/// </summary>
 	public Boo.Lang.Hash flags = new Boo.Lang.Hash {
-		{ "gunLoaded", true },
-		{ "gunSabotaged", true },
-		{ "chandelierLoose", true },
-		{ "wineSpilled", true },
+		{ "gunLoaded", false },
+		{ "gunSabotaged", false },
+		{ "chandelierLoose", false },
+		{ "wineSpilled", false },
 		{ "colonelDrunk", false },
 		{ "brandyServed", false },
 		{ "gunTaken", false },

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -71,5 +72,17 @@ public class ScriptTests
 		Assert.True(Get<Animation>(Program.game.adaObj).IsPlaying("idle"));
 		Application.RunFrame();
 		Assert.True(Get<Animation>(Program.game.adaObj).IsPlaying("walk"));
+	}
+
+	[Fact]
+	public void Ada_bill_delilah_chuck_drop_the_chandelier_on_the_host_and_the_menu_starts_afresh ()
+	{
+		foreach(var name in new[] { "menu", "ada", "bill", "delilah", "chuck" })
+			Program.Nod(name);
+		Assert.Equal("gameWon", Program.menu.renderer.material.mainTexture.name);
+		Assert.Equal(-10, Program.game.hostObj.transform.position.y);
+		Program.Nod("menu");
+		Assert.Equal("intro", Program.menu.renderer.material.mainTexture.name);
+		Assert.All(Program.game.flags.Values.Cast<bool>(), Assert.False);
 	}
 }
