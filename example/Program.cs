@@ -32,7 +32,7 @@ public static class Program
 	}
 
 	/// <summary>Faces the object, dips the head and brings it back up, then lets every sequence run out.</summary>
-	public static void Nod (string name)
+	public static void Nod (string name, int after = 3000)
 	{
 		var target = GameObject.Find(name);
 		if(!target)
@@ -46,7 +46,7 @@ public static class Program
 		head.transform.rotation = face * Quaternion.AngleAxis(30, new Vector3(1, 0, 0));
 		Run(10);
 		head.transform.rotation = face;
-		Run(3000);
+		Run(after);
 	}
 
 	static GameObject Make (string name, float x, float y, float z)

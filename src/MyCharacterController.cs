@@ -104,7 +104,7 @@ public class MyCharacterController : MonoBehaviour
 	
 	public virtual void StartAnimAndSoundLoops (object anim, object sound)
 	{
-		if(curSound != null)
+		if(curSound != null && curSound != sound)
 		{
 			asource.Stop();
 		}
