@@ -162,6 +162,7 @@ namespace UnityEngine
 				var toCentre = c.transform.position.v - origin.v;
 				float along = N.Vector3.Dot(toCentre, d);
 				float halfChord = MathF.Sqrt(c.radius * c.radius - toCentre.LengthSquared() + along * along);
+				// A ray that passes the sphere by gives NaN, which no comparison lets through.
 				float t = along - halfChord < 0 ? along + halfChord : along - halfChord;
 				if(t >= 0 && t < nearest)
 				{
