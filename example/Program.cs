@@ -64,11 +64,9 @@ public static class Program
 		return o;
 	}
 
-	static AudioSource Sound (GameObject o, string clip)
+	static void Sound (GameObject o, string clip)
 	{
-		var source = o.AddComponent<AudioSource>();
-		source.clip = new AudioClip { name = clip };
-		return source;
+		o.AddComponent<AudioSource>().clip = new AudioClip { name = clip };
 	}
 
 	/// <summary>A controller of steps, each a waypoint, a look point or null, a time in frames and a trigger action.</summary>

@@ -187,8 +187,8 @@ namespace UnityEngine
 		/// <summary>One frame: Start on each behaviour that has not had it, Update on every one, then the clock moves on.</summary>
 		public static void RunFrame ()
 		{
-			var behaviours = GameObject.scene.ToList().SelectMany(o => o.components.OfType<MonoBehaviour>().ToList()).ToList();
-			foreach(var b in behaviours.Where(b => !b.started).ToList())
+			var behaviours = GameObject.scene.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+			foreach(var b in behaviours.Where(b => !b.started))
 			{
 				b.started = true;
 				Call(b, "Start");
