@@ -178,10 +178,10 @@ public class GameStatusController : MonoBehaviour
 		victim.transform.position = new Vector3(0, -10, 0);
 	}
 	
-	public virtual void DoTriggerAction (object trigger)
+	public virtual void DoTriggerAction (string trigger)
 	{
 		print("Trigger action: " + trigger);
-		switch(trigger as string)
+		switch(trigger)
 		{
 			case "loadGun":
 				// Once the colonel has the gun it can no longer be loaded or sabotaged.

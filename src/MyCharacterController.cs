@@ -102,7 +102,7 @@ public class MyCharacterController : MonoBehaviour
 		silenced = true;
 	}
 	
-	public virtual void StartAnimAndSoundLoops (object anim, object sound)
+	public virtual void StartAnimAndSoundLoops (string anim, AudioClip sound)
 	{
 		if(curSound != null && curSound != sound)
 		{
@@ -112,8 +112,8 @@ public class MyCharacterController : MonoBehaviour
 		var oldSnd = curSound;
 		var oldAnim = curAnimation;
 		
-		curAnimation = (string)anim;
-		curSound = (AudioClip)sound;
+		curAnimation = anim;
+		curSound = sound;
 		
 		// Unchanged animations and sounds are not restarted, so a loop carries on across steps
 		// that repeat it.

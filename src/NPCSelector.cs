@@ -32,8 +32,7 @@ public class NPCSelector : MonoBehaviour
 				onCoolDown = false;
 			}
 		}
-		var hit = new RaycastHit();
-		if (Physics.Raycast (transform.position, transform.forward, out hit)) 
+		if (Physics.Raycast (transform.position, transform.forward, out RaycastHit hit)) 
 		{
 			// Guest selection is ignored while a menu screen is showing.
 			if(hit.collider.gameObject.tag == "AI" && !menuLock)
