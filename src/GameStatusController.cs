@@ -84,16 +84,16 @@ public class GameStatusController : MonoBehaviour
 	{
 		// Relies on the inspector order of the controllers on each object: index 0..3 for the
 		// colonel and 0..2 for the host must match these roles.
-		var colonelGC = colonelObj.GetComponents(typeof(MyCharacterController));
-		colonelCtrlGetGun = colonelGC[0] as MyCharacterController;
-		colonelCtrlDrink = colonelGC[1] as MyCharacterController;
-		colonelCtrlFireGun = colonelGC[2] as MyCharacterController;
-		colonelCtrlShame = colonelGC[3] as MyCharacterController;
+		var colonelCtrls = colonelObj.GetComponents(typeof(MyCharacterController));
+		colonelCtrlGetGun = colonelCtrls[0] as MyCharacterController;
+		colonelCtrlDrink = colonelCtrls[1] as MyCharacterController;
+		colonelCtrlFireGun = colonelCtrls[2] as MyCharacterController;
+		colonelCtrlShame = colonelCtrls[3] as MyCharacterController;
 		
-		var hostGC = hostObj.GetComponents(typeof(MyCharacterController));
-		hostCtrl = hostGC[0] as MyCharacterController;
-		hostIntCtrl = hostGC[1] as MyCharacterController;
-		hostArgueCtrl = hostGC[2] as MyCharacterController;
+		var hostCtrls = hostObj.GetComponents(typeof(MyCharacterController));
+		hostCtrl = hostCtrls[0] as MyCharacterController;
+		hostIntCtrl = hostCtrls[1] as MyCharacterController;
+		hostArgueCtrl = hostCtrls[2] as MyCharacterController;
 		
 		hostWifeCtrl = hostWifeObj.GetComponent("MyCharacterController") as MyCharacterController;
 		
@@ -112,9 +112,9 @@ public class GameStatusController : MonoBehaviour
 		brandyPos = chuckHand;
 	}
 	
-	public virtual void RequestLock (MyCharacterController ctrl, bool hp)
+	public virtual void RequestLock (MyCharacterController ctrl, bool highPriority)
 	{
-		if(hp)
+		if(highPriority)
 			ctrlQueue.unshift(ctrl);
 		else
 			ctrlQueue.push(ctrl);

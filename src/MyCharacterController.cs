@@ -86,8 +86,8 @@ public class MyCharacterController : MonoBehaviour
 
 		if(synchWith != null)
 		{
-			var cw = synchWith.GetComponent("MyCharacterController") as MyCharacterController;
-			cw.SilentTrigger();
+			var synchCtrl = synchWith.GetComponent("MyCharacterController") as MyCharacterController;
+			synchCtrl.SilentTrigger();
 		}
 	}
 	

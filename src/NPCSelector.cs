@@ -37,13 +37,13 @@ public class NPCSelector : MonoBehaviour
 			// Guest selection is ignored while a menu screen is showing.
 			if(hit.collider.gameObject.tag == "AI" && !menuLock)
 			{
-				var actT = hit.collider.gameObject.GetComponent(typeof(NodActivatee)) as NodActivatee;
-				if(actT.disabled)
+				var activatee = hit.collider.gameObject.GetComponent(typeof(NodActivatee)) as NodActivatee;
+				if(activatee.disabled)
 					return;
 				
 				if(myself.nodding)
 				{
-					charCon = actT.myParent;
+					charCon = activatee.myParent;
 					onCoolDown = true;
 				}
 			}
